@@ -52,9 +52,10 @@ namespace WPFExcelReport
             {
                 dsTarget.Tables.Add(dtSource.Clone());
             }
+            DataTable dtTarget = dsTarget.Tables[dtSource.TableName];
             foreach (DataRow dwSource in dtSource.Rows)
             {
-                dsTarget.Tables[dtSource.TableName].ImportRow(dwSource);
+                dtTarget.ImportRow(dwSource);
             }
             return dsTarget;
         }
