@@ -61,41 +61,41 @@ namespace WPFExcelReport
 
                 // Every row overwrites the same named cells, so only the last position row is left
                 // in the sheet; an empty table leaves these cells as the template has them.
-                foreach (var dr in dtSource.Rows)
+                foreach (DataRow dr in dtSource.Rows)
                 {
                     CellName = "FACTORY";
-                    CellValue = ((DataRow)dr)["LSNAME1"].ToString().Trim();
+                    CellValue = dr["LSNAME1"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
 
                     CellName = "FACTORY1";
-                    CellValue = ((DataRow)dr)["LSNAME1"].ToString().Trim();
+                    CellValue = dr["LSNAME1"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "ARTICLE";
                     // Article, colour and variant are joined with '-', for example "A100", "20"
                     // and "1" give "A100-20-1"; an empty part still leaves its dash.
-                    CellValue = ((DataRow)dr)["ABPART"].ToString().Trim() + '-' + ((DataRow)dr)["ABPFARBE"].ToString().Trim() + '-' + ((DataRow)dr)["ABPVAR"].ToString().Trim();
+                    CellValue = dr["ABPART"].ToString().Trim() + '-' + dr["ABPFARBE"].ToString().Trim() + '-' + dr["ABPVAR"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "FINISH";
-                    CellValue = ((DataRow)dr)["ABPBESCHICH"].ToString().Trim();
+                    CellValue = dr["ABPBESCHICH"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "COLORDES";
-                    CellValue = ((DataRow)dr)["COLORDES"].ToString().Trim();
+                    CellValue = dr["COLORDES"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "COMPOSITION";
-                    CellValue = ((DataRow)dr)["COMPOSITION"].ToString().Trim();
+                    CellValue = dr["COMPOSITION"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "GREIGEWIDTH";
-                    CellValue = ((DataRow)dr)["WARWBRT"].ToString().Trim();
+                    CellValue = dr["WARWBRT"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "FINISHWIDTH";
-                    CellValue = ((DataRow)dr)["WAFBRTL"].ToString().Trim();
+                    CellValue = dr["WAFBRTL"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     // The start date is today's date rather than a value from the row, so printing
@@ -105,33 +105,33 @@ namespace WPFExcelReport
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "ENDDATE";
-                    CellValue = ((DataRow)dr)["ABPENDDAT"].ToString().Trim();
+                    CellValue = dr["ABPENDDAT"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "PRICE";
-                    CellValue = ((DataRow)dr)["PRICE"].ToString().Trim();
+                    CellValue = dr["PRICE"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "GREIGEQTY";
                     // The piece count and the greige quantity are joined by the character 匹, for
                     // example 12 and 600 give "12匹600".
-                    CellValue = ((DataRow)dr)["QTY"].ToString().Trim() + '匹'  +((DataRow)dr)["GREIGEQTY"].ToString().Trim();
+                    CellValue = dr["QTY"].ToString().Trim() + '匹'  +dr["GREIGEQTY"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "YARDQTY";
-                    CellValue = ((DataRow)dr)["YARDQTY"].ToString().Trim();
+                    CellValue = dr["YARDQTY"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "CONTRACTION";
                     // The shrinkage value is shown with a percent sign, so 3.5 is written as
                     // "3.5%".
-                    CellValue = ((DataRow)dr)["WALAEAEND"].ToString().Trim()+ '%';
+                    CellValue = dr["WALAEAEND"].ToString().Trim()+ '%';
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "COMMENTS";
                     // Runs of exactly eight spaces are cut down to one, and the comments and the
                     // remark go on separate lines of one cell; the text is not trimmed.
-                    CellValue = ((DataRow)dr)["COMS"].ToString().Replace("        ", " ")+ System.Environment.NewLine + ((DataRow)dr)["REMARK"].ToString().Replace("        ", " ");
+                    CellValue = dr["COMS"].ToString().Replace("        ", " ")+ System.Environment.NewLine + dr["REMARK"].ToString().Replace("        ", " ");
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                 }
@@ -149,22 +149,22 @@ namespace WPFExcelReport
                 Queue<string> ldcQueue = new Queue<string>();
                 ldcQueue.Clear();
 
-                foreach (var dr in dtSource.Rows)
+                foreach (DataRow dr in dtSource.Rows)
                 {
                     CellName = "COMORDER";
-                    CellValue = ((DataRow)dr)["ABKKDZEICH"].ToString().Trim();
+                    CellValue = dr["ABKKDZEICH"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "REMARK";
-                    CellValue = ((DataRow)dr)["ABKAUFTTXT1"].ToString().Trim();
+                    CellValue = dr["ABKAUFTTXT1"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "OPENDATE";
-                    CellValue = ((DataRow)dr)["ABKAEDAT"].ToString().Trim();
+                    CellValue = dr["ABKAEDAT"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "STAFF";
-                    CellValue = ((DataRow)dr)["HRNNAME"].ToString().Trim();
+                    CellValue = dr["HRNNAME"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                 }
@@ -184,14 +184,14 @@ namespace WPFExcelReport
 
                 // Like the other fill methods, each lot row overwrites ORDER and LOT, so only the
                 // last lot is shown.
-                foreach (var dr in dtSource.Rows)
+                foreach (DataRow dr in dtSource.Rows)
                 {
                     CellName = "ORDER";
-                    CellValue = ((DataRow)dr)["ORDERNO"].ToString().Trim();
+                    CellValue = dr["ORDERNO"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                     CellName = "LOT";
-                    CellValue = ((DataRow)dr)["WBBDPART"].ToString().Trim();
+                    CellValue = dr["WBBDPART"].ToString().Trim();
                     exAgent.SetCellValue(CellName, CellValue, true);
 
                 }
