@@ -56,9 +56,6 @@ namespace WPFExcelReport
             // failure keep their values and the report is still saved.
             try
             {
-                Queue<string> ldcQueue = new Queue<string>();
-                ldcQueue.Clear();
-
                 // Every row overwrites the same named cells, so only the last position row is left
                 // in the sheet; an empty table leaves these cells as the template has them.
                 foreach (DataRow dr in dtSource.Rows)
@@ -146,9 +143,6 @@ namespace WPFExcelReport
         {
             try
             {
-                Queue<string> ldcQueue = new Queue<string>();
-                ldcQueue.Clear();
-
                 foreach (DataRow dr in dtSource.Rows)
                 {
                     CellName = "COMORDER";
@@ -179,9 +173,6 @@ namespace WPFExcelReport
         {
             try
             {
-                Queue<string> ldcQueue = new Queue<string>();
-                ldcQueue.Clear();
-
                 // Like the other fill methods, each lot row overwrites ORDER and LOT, so only the
                 // last lot is shown.
                 foreach (DataRow dr in dtSource.Rows)
@@ -212,10 +203,6 @@ namespace WPFExcelReport
             var ABPOS = from dwABPOS in dsSource.Tables["ABPOS"].AsEnumerable()
                              select dwABPOS;
 
-
-
-            Queue<string> ldcQueue = new Queue<string>();
-            
             string sourceFile = "";
             string strPrint = "";
 
@@ -226,12 +213,9 @@ namespace WPFExcelReport
                 case "EXCEL":
                    
                     //1.Open excel file
-                    string excelFile = strExcelFile;
-                    exAgent.Open(excelFile);
+                    exAgent.Open(strExcelFile);
                     exAgent.Company = strCompany;
                     exAgent.strExcelFile = strExcelFile;
-
-                    bool hasSheet = false;
 
                     //2.Create/Open excel sheet
                     //excel file name
@@ -290,20 +274,13 @@ namespace WPFExcelReport
             int intStart;
             int intEnd;
             object objValue;
-            object objValue1;
-            object objValue2;
             try
             {
                 //要先确定是从第几行开始（第一步暂时为4，最后一步：15）
                 i = 0;
                 tmpI = 1;
-                intStart = 1;
-                objValue = exAgent.GetCellValue(1, 1);
-                objValue1 = exAgent.GetCellValue(1, 1);
-                objValue2 = exAgent.GetCellValue(1, 1);
                 intStart = 4;
                 intEnd = 15;
-                tmpI = 1;
                 for (int j = intStart; j <= intEnd; j++)
                 {
                     objValue = exAgent.GetRangeValue(j, j, 1, 11);
