@@ -20,9 +20,9 @@ namespace WPFExcelReport
         public System.Data.DataSet dsResult;
         public System.Data.DataSet setUI = new DataSet();
 
-        string ABPAUFFKRS;
-        string ABPAUFFLFD;
-        string ABPAUFFPOS;
+        string ABPAUFKRS;
+        string ABPAUFLFD;
+        string ABPAUFPOS;
         string WBBTP;
         string DocType;
         string strCompany;
@@ -39,9 +39,9 @@ namespace WPFExcelReport
         public AB05Report(Dictionary<string, object> dicParamater)
             :base(dicParamater)
         {
-            ABPAUFFKRS = dicParamater["WBBAUFKRS"].ToString().Trim();
-            ABPAUFFLFD = dicParamater["WBBAUFLFD"].ToString().Trim();
-            ABPAUFFPOS = dicParamater["WBBAUFPOS"].ToString().Trim();
+            ABPAUFKRS = dicParamater["WBBAUFKRS"].ToString().Trim();
+            ABPAUFLFD = dicParamater["WBBAUFLFD"].ToString().Trim();
+            ABPAUFPOS = dicParamater["WBBAUFPOS"].ToString().Trim();
             WBBTP = dicParamater["WBBTP"].ToString().Trim();
             DocType = dicParamater["DocType"].ToString().Trim();
             strCompany = dicParamater["Company"].ToString().Trim();
@@ -219,11 +219,11 @@ namespace WPFExcelReport
 
                     //2.Create/Open excel sheet
                     //excel file name
-                    sourceFile = "C:\\intex.w\\Report\\" + ABPAUFFKRS + ABPAUFFLFD + ABPAUFFPOS + ".xls";
+                    sourceFile = "C:\\intex.w\\Report\\" + ABPAUFKRS + ABPAUFLFD + ABPAUFPOS + ".xls";
 
                     // The print title keeps the order key parts and the type apart with
                     // underscores, for example "12_345_6_A".
-                    strPrint = ABPAUFFKRS + "_" + ABPAUFFLFD + "_" + ABPAUFFPOS + "_" + WBBTP;
+                    strPrint = ABPAUFKRS + "_" + ABPAUFLFD + "_" + ABPAUFPOS + "_" + WBBTP;
                     exAgent.CreateNewSheet(sourceFile, sheetName, strPrint, "", "");
 
                     //3.Set print date
