@@ -251,9 +251,9 @@ namespace WPFExcelReport
                         // Each position runs its own note query; an error for one position is
                         // logged inside this inner try and the loop goes on with the next position
                         // instead of dropping the whole result.
-                        DataSet dsWafarblen = new DataSet();
+                        DataSet dsWafarben = new DataSet();
                         try{
-                            string COMSley1 = "";
+                            string strComs = "";
                             orlReadCommand = OracleDB.CreateCommand();
 
 
@@ -268,23 +268,23 @@ namespace WPFExcelReport
                             orlReadCommand.Parameters.Add("ArticleNum", OracleType.NVarChar).Value = dwTest["ABPART"].ToString();
                             orlReadCommand.Parameters.Add("ArticleVar", OracleType.NVarChar).Value = dwTest["ABPVAR"].ToString().Trim();
                             orlReadCommand.Parameters.Add("ArticleColor", OracleType.NVarChar).Value = dwTest["ABPFARBE"].ToString();
-                            dsWafarblen = Connect2Proxy(orlReadCommand);
+                            dsWafarben = Connect2Proxy(orlReadCommand);
 
-                            if (dsWafarblen.Tables.Count > 0)
+                            if (dsWafarben.Tables.Count > 0)
                             {
-                                dsWafarblen.Tables[0].TableName = "WAFARBENCOMS";
-                                foreach (DataRow dwTest1 in dsWafarblen.Tables["WAFARBENCOMS"].Rows)
+                                dsWafarben.Tables[0].TableName = "WAFARBENCOMS";
+                                foreach (DataRow dwTest1 in dsWafarben.Tables["WAFARBENCOMS"].Rows)
                                 {
                                     
                                     // Each note line is followed by a line break, so a non-empty
                                     // result always ends with one; an empty result leaves COMS as
                                     // the query returned it.
-                                    COMSley1 = COMSley1 + dwTest1["COMS"].ToString() + Environment.NewLine;
+                                    strComs = strComs + dwTest1["COMS"].ToString() + Environment.NewLine;
                                 }
                             }
-                            if (COMSley1 != ""){
-                                dwTest["COMS"] = COMSley1;
-                                Tracer.Speak("注意：" + COMSley1);
+                            if (strComs != ""){
+                                dwTest["COMS"] = strComs;
+                                Tracer.Speak("注意：" + strComs);
                             }
                         }catch (Exception Err)
                         {
